@@ -1,0 +1,91 @@
+using UnityEngine;
+
+/// <summary>
+/// Alternates between moving to a random point on a circle and waiting, bobbing vertically the
+/// whole time.
+/// </summary>
+public class WispPatrol : MonoBehaviour
+{
+    public float moveTimer = 0, moveSpeed = 0, waitTimer = 0;
+    public bool moving = false;
+    public Vector3 nextMovePoint;
+    public float baseHeight = 1.5f;
+    public float maxHeightDelta = 0.5f;
+
+    public float movementRadius = 3; // m
+    public float moveDuration = 5; //s
+    public float waitDuration = 5; //s
+
+    void Start ()
+    {
+        if (moving)
+        {
+            SetNextPoint();
+        }
+    }
+
+    void Update ()
+    {
+        Time.timeScale = 1; 
+        if (moving)
+        {
+            moveTimer += Time.deltaTime;
+            Move();
+            if (moveTimer >= moveDuration)
+            {
+                moveTimer = 0;
+                moving = false;
+                print("waiting");
+            }
+        }
+        else
+        {
+            waitTimer += Time.deltaTime;
+
+            if (waitTimer >= waitDuration)
+            {
+                waitTimer = 0;
+                moving = true;
+                SetNextPoint();
+                print("moving");
+            }
+        }
+
+        // Height is overwritten each frame, so moves only change x and z.
+        transform.position = new Vector3(transform.position.x, 
+                                         baseHeight + Mathf.PingPong(Time.time, maxHeightDelta),
+                                         transform.position.z);
+    }
+
+    private void Move()
+    {
+        transform.position = Vector3.MoveTowards(transform.position, nextMovePoint, moveSpeed * Time.deltaTime);
+    }
+
+    private void SetNextPoint()
+    {
+        float deltaX = Random.Range(-movementRadius, movementRadius);
+        // Picks a point exactly movementRadius away on the XZ plane; the sign of the Z offset is
+        // chosen at random.
+        float deltaY = Mathf.Sqrt(movementRadius * movementRadius - deltaX * deltaX);
+        if (Random.Range(0, 100) > 50)
+        {
+            deltaY *= -1;
+        }
+       
+        Vector3 candidatePoint = new Vector3(transform.position.x + deltaX, transform.position.y, transform.position.z + deltaY);
+
+        Vector3 viewportPoint = Camera.main.WorldToViewportPoint(candidatePoint);
+        // Points off camera are rejected by retrying, which recurses until one lands in view.
+        if (viewportPoint.x < 0 || viewportPoint.x > 1 || viewportPoint.y < 0 || viewportPoint.y > 1)
+        {
+            SetNextPoint();
+        }
+        else
+        {
+            nextMovePoint = candidatePoint;
+            // Speed is set so the move finishes in moveDuration, e.g. 3 m over 5 s gives 0.6 m/s.
+            moveSpeed = Vector3.Distance(transform.position, nextMovePoint) / moveDuration;
+        }
+    }
+}
