@@ -35,4 +35,9 @@ public class MuteButton : MonoBehaviour {
             AudioListener.volume = 1f;
         }
     }
+
+    public void ToggleMute()
+    {
+        MuteAllSound = !MuteAllSound;
+    }
 }

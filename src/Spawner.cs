@@ -188,6 +188,7 @@ public class Spawner : MonoBehaviour {
 			newEnemyScript.SetManager(manager);
 
 			enemies.Add(newEnemy);
+			testManager.LogEnemySpawned(newEnemy, thisSet.pathIndex);
 		}
 
 		// Counts down only once the whole set has spawned, which keeps the wave from ending while

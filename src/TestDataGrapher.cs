@@ -56,7 +56,7 @@ public class TestDataGrapher : MonoBehaviour
 		}
 		for (int y = 0; y < yLabels.Length; y++)
 		{
-			yLabels[y].text = "" + (highestValue - lowestTime) * y;
+			yLabels[y].text = "" + highestValue * y;
 		}
 		
 		foreach (DataCategory category in rubric)

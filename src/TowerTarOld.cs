@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Tar tower that grows a spill at its own position rather than at the dragged target; Start skips
-/// base.Start.
+/// Tar tower that grows a spill at its own position rather than at the dragged target.
 /// </summary>
 public class TowerTarOld : Tower {
 
@@ -15,8 +14,8 @@ public class TowerTarOld : Tower {
 	}
 
 	protected override void Start () {
+		base.Start();
 		enableSpecial = true;
-		animator = GetComponent<Animator>();
 	}
 
 	//Fires the special action and starts its cooldown

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Gives its tower's specials fire damage.
+/// </summary>
+public class Mage : Upgrade {
+}
