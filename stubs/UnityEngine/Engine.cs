@@ -69,7 +69,7 @@ namespace UnityEngine
 
 		public static Camera main
 		{
-			get { return Host.Active<Camera>().Find(c => c.enabled && c.gameObject.tag == "MainCamera"); }
+			get { return Host.All<Camera>().Find(c => c.enabled && c.gameObject.tag == "MainCamera"); }
 		}
 
 		// Half the view's width and height at one unit in front of the camera.

@@ -106,7 +106,7 @@ namespace UnityEngine
 			foreach(MonoBehaviour b in Behaviours()) {
 				if(b.started && b.enabled && b.gameObject.activeInHierarchy) Call(b, "FixedUpdate");
 			}
-			foreach(Component c in Active<Component>()) {
+			foreach(Component c in All<Component>()) {
 				if(c is Rigidbody) ((Rigidbody)c).Step(Time.deltaTime);
 				if(c is NavMeshAgent) ((NavMeshAgent)c).Step(Time.deltaTime);
 			}
@@ -135,7 +135,8 @@ namespace UnityEngine
 			foreach(MonoBehaviour b in Behaviours()) Call(b, "OnApplicationQuit");
 		}
 
-		internal static List<T> Active<T>()
+		/// <summary>The components of type T on active scene objects: what the host sees of the scene.</summary>
+		public static List<T> All<T>()
 		{
 			List<T> found = new List<T>();
 			foreach(GameObject go in objects.ToArray()) {
@@ -147,11 +148,11 @@ namespace UnityEngine
 			return found;
 		}
 
-		static List<MonoBehaviour> Behaviours() { return Active<MonoBehaviour>(); }
+		static List<MonoBehaviour> Behaviours() { return All<MonoBehaviour>(); }
 
 		static void Triggers()
 		{
-			List<Collider> colliders = Active<Collider>().FindAll(c => c.enabled);
+			List<Collider> colliders = All<Collider>().FindAll(c => c.enabled);
 			HashSet<long> now = new HashSet<long>();
 			List<Collider[]> entered = new List<Collider[]>();
 			for(int i = 0; i < colliders.Count; i++) {
@@ -318,7 +319,7 @@ namespace UnityEngine
 			for(System.Type t = source.GetType(); t != typeof(Component); t = t.BaseType) {
 				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false) || t.Assembly == typeof(Host).Assembly;
-					if(serialized && !f.IsNotSerialized) f.SetValue(copy, Remap(f.GetValue(source), map));
+					if(serialized && !f.IsDefined(typeof(System.NonSerializedAttribute), false)) f.SetValue(copy, Remap(f.GetValue(source), map));
 				}
 			}
 		}

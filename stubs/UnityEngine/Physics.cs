@@ -118,7 +118,7 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			bool found = false;
-			foreach(Collider c in Host.Active<Collider>()) {
+			foreach(Collider c in Host.All<Collider>()) {
 				if(!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				float d = c.Hit(ray);
 				if(d >= 0 && d <= maxDistance && (!found || d < hitInfo.distance)) {
