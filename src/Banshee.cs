@@ -49,32 +49,31 @@ public class Banshee : Enemy {
     }
 
     /// <summary>
-    /// Each tower is reported once and then dropped; a tower is only queued again when its trigger
-    /// is entered again.
+    /// A tower in range is reported each frame and kept; one beyond range, or every tower once the
+    /// banshee has died, is reported out of range and dropped.
     /// </summary>
     private void SpecialMist(bool bansheeDead)
     {
-        bool loop = true;
-        // The loop ends only when the list is empty, because loop is never set to false.
-        while (towers.Count>0 && loop)
+        int i = 0;
+        while (i < towers.Count)
         {
             
             
-            if (towers[0] == null)
+            if (towers[i] == null)
             {
-                towers.RemoveAt(0);
+                towers.RemoveAt(i);
             }
-            else if (Vector3.Distance(transform.position, towers[0].transform.position) > 1.5f || bansheeDead)
+            else if (Vector3.Distance(transform.position, towers[i].transform.position) > 1.5f || bansheeDead)
             {
                 inRange = false;
-                towers[0].GetComponent<Tower>().BansheeSpecial(inRange);
-                towers.RemoveAt(0);
+                towers[i].GetComponent<Tower>().BansheeSpecial(inRange);
+                towers.RemoveAt(i);
             }
             else
             {
                 inRange = true;
-                towers[0].GetComponent<Tower>().BansheeSpecial(inRange);
-                towers.RemoveAt(0);
+                towers[i].GetComponent<Tower>().BansheeSpecial(inRange);
+                i++;
             }
         }
     }

@@ -108,6 +108,7 @@ public abstract class Tower : MonoBehaviour, IDragHandler, IEndDragHandler {
 		if(specialTimer < 0) {
 			specialTimer = 0;
 		}
+		float cooldownTime = specialTimer;
 		GameObject cooldown = (GameObject)Instantiate(cooldownSprite);
 		Image cooldownImage = cooldown.GetComponent<Image>();
 		cooldown.transform.SetParent(canvas.transform);
@@ -122,11 +123,11 @@ public abstract class Tower : MonoBehaviour, IDragHandler, IEndDragHandler {
 
 		Reload.Play();
 
-		// The fill goes from 1 toward 0; the loop runs until the timer drops below zero, so even a
-		// zero cooldown lasts a frame.
+		// The fill goes from 1 toward 0 over the shortened time; the loop runs until the timer drops
+		// below zero, so even a zero cooldown lasts a frame.
 		while(specialTimer >= 0) {
 			specialTimer -= Time.deltaTime;
-			cooldownImage.fillAmount = specialTimer/specialCooldown;
+			cooldownImage.fillAmount = specialTimer/cooldownTime;
 			yield return null;
 		}
 
