@@ -26,6 +26,7 @@ public class TowerTarOld : Tower {
 		Fire.Play();
 		GameObject newSpecial = (GameObject)(Instantiate(Resources.Load("Prefabs/TarSpill", typeof(GameObject)) as GameObject));
 		newSpecial.transform.position = new Vector3(transform.position.x, 1, transform.position.z);
+		newSpecial.GetComponent<TarSpill>().hasMage = this.hasMage;
 		StartCoroutine(SpillScaling(newSpecial));
 
 		StartCoroutine(SpecialCooldown());
