@@ -246,7 +246,6 @@ public class LevelSelect : MonoBehaviour {
 			raw.texture   = levelSelectors[level+1];
 			Title.GetComponent<Text>().text = levelTitles[level+1].ToString();
 			levelDescription.GetComponent<Text>().text = descriptions[level+1].ToString();
-			rightButton.GetComponent<Button>().interactable = true;
 			comingLater.SetActive(false);
 
 			Menu.lastLevel = false;

@@ -8,7 +8,7 @@ public class TutorialEnableOtherObjectOnInput : MonoBehaviour, IDragHandler
 	
 	void OnMouseUp()
 	{
-		if(onTap)
+		if(onTap && enabled)
 		{
 			EnableDisableOtherObjects();
 		}
@@ -28,8 +28,8 @@ public class TutorialEnableOtherObjectOnInput : MonoBehaviour, IDragHandler
 		{
 			objectAffected.SetActive(enable);
 		}
-		// Disables this component after the first trigger, though Unity still calls OnMouseUp and
-		// OnDrag on disabled components.
+		// Disables this component after the first trigger. Unity still sends OnMouseUp to a disabled
+		// component, so OnMouseUp checks enabled; the event system sends OnDrag to enabled ones only.
 		enabled = false;
 	}
 }
