@@ -178,12 +178,18 @@ public static class Level
 		});
 	}
 
-	/// <summary>The player drags a tower toward a point on the ground and lets go there.</summary>
-	public static void DragAndRelease(Tower tower, Vector3 target)
+	/// <summary>The player drags a tower toward a point on the ground.</summary>
+	public static void Drag(Tower tower, Vector3 target)
 	{
 		Vector3 view = Camera.main.WorldToViewportPoint(target);
 		Input.mousePosition = new Vector3(view.x * Screen.width, view.y * Screen.height, 0);
 		tower.OnDrag(new UnityEngine.EventSystems.PointerEventData());
+	}
+
+	/// <summary>The player drags a tower toward a point on the ground and lets go there.</summary>
+	public static void DragAndRelease(Tower tower, Vector3 target)
+	{
+		Drag(tower, target);
 		tower.OnEndDrag(new UnityEngine.EventSystems.PointerEventData());
 	}
 }

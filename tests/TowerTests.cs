@@ -31,10 +31,8 @@ public class TowerTests : SceneTest
 	// The player drags the tower toward (x, 0, z), and lets go there when release.
 	static void Aim(Tower tower, float x, float z, bool release = false)
 	{
-		Vector3 view = Camera.main.WorldToViewportPoint(new Vector3(x, 0, z));
-		Input.mousePosition = new Vector3(view.x * Screen.width, view.y * Screen.height, 0);
-		tower.OnDrag(new PointerEventData());
-		if(release) tower.OnEndDrag(new PointerEventData());
+		if(release) Level.DragAndRelease(tower, new Vector3(x, 0, z));
+		else Level.Drag(tower, new Vector3(x, 0, z));
 	}
 
 	static List<string> Purchases()
