@@ -59,10 +59,13 @@ public class GameManager : MonoBehaviour {
 			PlayerPrefs.SetInt("StarsForLevel" + level, stars);
 		}
 
-		// A newly unlocked level makes the overworld map fade to it.
+		// A newly unlocked level makes the overworld map fade to it from the map before it; level 0,
+		// unlocked by the tutorial (level -1), has no map before it.
 		if(PlayerPrefs.GetInt("UnlockForLevel" + (level + 1)) != 1) {
 			PlayerPrefs.SetInt("UnlockForLevel" + (level + 1), 1);
-			OverWorld.changeMap = true;
+			if(level >= 0) {
+				OverWorld.changeMap = true;
+			}
 		}
 
 		testManager.LogGameStatus("Win");

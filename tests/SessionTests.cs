@@ -39,6 +39,13 @@ public class SessionTests : SceneTest
 	[Fact]
 	public void Win()
 	{
+		PlayerPrefs.SetInt("SelectedLevel", -1);
+		Level.Basics(3);
+		Level.Spawner(path, Level.EnemyPrefab<Enemy>("Knight", 1), 0);
+		Host.Run(0.1f);
+		Assert.Equal(1, PlayerPrefs.GetInt("UnlockForLevel0"));
+		Assert.False(OverWorld.changeMap);
+		Application.LoadLevel("Level1");
 		PlayerPrefs.SetInt("SelectedLevel", 1);
 		PlayerPrefs.SetInt("StarsForLevel1", 2);
 		foreach(int lives in new[] { 1, 5 }) {
@@ -53,7 +60,7 @@ public class SessionTests : SceneTest
 			OverWorld.changeMap = false;
 			Application.LoadLevel("Level2");
 		}
-		Assert.Equal(2, Directory.GetFiles(Application.persistentDataPath, "GameLog*").Sum(f => File.ReadAllLines(f).Count(l => l.EndsWith(": Win"))));
+		Assert.Equal(3, Directory.GetFiles(Application.persistentDataPath, "GameLog*").Sum(f => File.ReadAllLines(f).Count(l => l.EndsWith(": Win"))));
 	}
 
 	// A session on level 1: a wave with one knight, spawned at 1 s, killed at 2 s, gold 8, won at 3 s.
