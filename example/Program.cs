@@ -8,7 +8,7 @@ public static class Program
 {
 	public static void Main()
 	{
-		string logs = System.IO.Path.Combine(System.AppContext.BaseDirectory, "logs") + System.IO.Path.DirectorySeparatorChar;
+		string logs = System.IO.Path.Combine(System.AppContext.BaseDirectory, "logs");
 		Directory.CreateDirectory(logs);
 		Application.persistentDataPath = logs;
 		PlayerPrefs.SetInt("SelectedLevel", 0);

@@ -183,7 +183,7 @@ public class Spawner : MonoBehaviour {
 			newEnemy.GetComponent<NavMeshAgent>().enabled = true;
 
 			Vector3 nextNode = thisPath.list[1].GetVector();
-			newEnemy.transform.LookAt(nextNode - newEnemy.transform.position);
+			newEnemy.transform.LookAt(nextNode);
 			newEnemyScript.SetSpawner(this.gameObject.GetComponent<Spawner>());
 			newEnemyScript.SetManager(manager);
 

@@ -94,7 +94,7 @@ public class Test : MonoBehaviour {
 						}
 						else{
 							comingLater.SetActive(false);
-							Arthur.transform.LookAt (enemyPositions [levelSelected].GetComponent<Transform> ());
+							Arthur.transform.LookAt (enemyPositions [levelSelected - 1].GetComponent<Transform> ());
 						}
 
 							
@@ -155,7 +155,7 @@ public class Test : MonoBehaviour {
 			Arthur.SetActive(true);
 			Arthur.transform.position = arthurSpawnPoints[0].transform.position;
 
-			Arthur.transform.LookAt (enemyPositions [levelSelected].GetComponent<Transform> ());
+			Arthur.transform.LookAt (enemyPositions [levelSelected - 1].GetComponent<Transform> ());
 
 		}
 

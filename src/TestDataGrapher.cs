@@ -52,11 +52,11 @@ public class TestDataGrapher : MonoBehaviour
 		
 		for (int x = 0; x < xLabels.Length; x++)
 		{
-			xLabels[x].text = "" + (highestTime - lowestTime) * x;
+			xLabels[x].text = "" + (lowestTime + (highestTime - lowestTime) * x / (xLabels.Length - 1));
 		}
 		for (int y = 0; y < yLabels.Length; y++)
 		{
-			yLabels[y].text = "" + highestValue * y;
+			yLabels[y].text = "" + highestValue * y / (yLabels.Length - 1);
 		}
 		
 		foreach (DataCategory category in rubric)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Collects play session events in memory and writes a readable game log and a graphable data log
@@ -49,32 +50,32 @@ public class TestManager : MonoBehaviour
 		// The readable log keeps a space after the colon; stateBasedEvents keeps the parseable
 		// form.
 		gameStatus.Add(Time.time + ": " + statusChange);
-		stateBasedEvents.Add(Time.time + ":" + statusChange);
+		stateBasedEvents.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + statusChange);
 	}
 	
 	public void LogEnemySpawned(GameObject enemy, int lane)
 	{
 		enemyPresence.Add(Time.time + ": " + enemy.name.Replace(clone, string.Empty) + enemy.GetInstanceID() + " Spawned");
 		enemyCount++;
-		enemySpawned.Add(Time.time + ":" + enemy.name.Replace(clone, string.Empty) + "spawned");
+		enemySpawned.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemy.name.Replace(clone, string.Empty) + "spawned");
 		// Count is recorded after the change, so each entry is the count at that time.
-		enemyCountTracking.Add(Time.time + ":" + enemyCount);
+		enemyCountTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemyCount);
 	}
 	
 	public void LogEnemyKilled(GameObject enemy)
 	{
 		enemyPresence.Add(Time.time + ": " + enemy.name.Replace(clone, string.Empty) + enemy.GetInstanceID() + " Killed");
 		enemyCount--;
-		enemyKilled.Add(Time.time + ":" + enemy.name.Replace(clone, string.Empty) + "killed");
-		enemyCountTracking.Add(Time.time + ":" + enemyCount);
+		enemyKilled.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemy.name.Replace(clone, string.Empty) + "killed");
+		enemyCountTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemyCount);
 	}
 
 	public void LogShotFired(ShotFired shot)
 	{
 		damageChanges.Add(Time.time + ": " + shot.firedBy.name.Replace(clone, string.Empty) + shot.firedBy.GetInstanceID() + " fired at " + shot.location);
 		shotCount++;
-		shotTracking.Add(Time.time + ":" + shot.firedBy.name.Replace(clone, string.Empty) + "fired");
-		shotCountTracking.Add(Time.time + ":" + shotCount);
+		shotTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + shot.firedBy.name.Replace(clone, string.Empty) + "fired");
+		shotCountTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + shotCount);
 	}
 
 	public void LogDamageDealt(float damage, GameObject source, GameObject target)
@@ -82,7 +83,7 @@ public class TestManager : MonoBehaviour
 		damageChanges.Add(Time.time + ": " + source.name.Replace(clone, string.Empty) + source.GetInstanceID() + "-" + damage + " damage->" 
 		                  + target.name.Replace(clone, string.Empty) + target.GetInstanceID());
 		totalDamage += damage;
-		totalDamageTracking.Add(Time.time + ":" + totalDamage);
+		totalDamageTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalDamage.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void LogFireDamage(float fireDamage, GameObject victim)
@@ -90,7 +91,7 @@ public class TestManager : MonoBehaviour
 		damageChanges.Add(Time.time + ": fire damage-" + fireDamage + " damage->" 
 		                  + victim.name.Replace(clone, string.Empty) + victim.GetInstanceID());
 		totalDamage += fireDamage;
-		totalDamageTracking.Add(Time.time + ":" + totalDamage);
+		totalDamageTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalDamage.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void LogTowerPurchase(GameObject tower)
@@ -98,8 +99,8 @@ public class TestManager : MonoBehaviour
 		goldChanges.Add(Time.time + ": " + tower.name.Replace(clone, string.Empty) + tower.GetInstanceID() + "built at " 
 		                + tower.transform.position.ToString());
 		totalSpent += tower.GetComponent<Tower>().cost;
-		totalSpentTracking.Add(Time.time + ":" + totalSpent);
-		purchasesTracking.Add(Time.time + ":" + tower.name.Replace(clone, string.Empty) + "bought");
+		totalSpentTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalSpent);
+		purchasesTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + tower.name.Replace(clone, string.Empty) + "bought");
 	}
 
 	public void LogUpgradePurchase(GameObject upgrade, GameObject tower)
@@ -107,14 +108,14 @@ public class TestManager : MonoBehaviour
 		goldChanges.Add(Time.time + ": " + upgrade.name.Replace(clone, string.Empty) + upgrade.GetInstanceID() + "bought for " 
 		                + tower.name.Replace(clone, string.Empty) + tower.GetInstanceID());
 		totalSpent += upgrade.GetComponent<Upgrade>().cost;
-		totalSpentTracking.Add(Time.time + ":" + totalSpent);
-		purchasesTracking.Add(Time.time + ":" + upgrade.name.Replace(clone, string.Empty) + "bought");
+		totalSpentTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalSpent);
+		purchasesTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + upgrade.name.Replace(clone, string.Empty) + "bought");
 	}
 
 	public void LogGoldReserves(int gold)
 	{
 		goldChanges.Add(Time.time + ": Player gold = " + gold + "g");
-		goldTracking.Add(Time.time + ":" + gold);
+		goldTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + gold);
 		// Only positive reserves add to the running total; zero or negative entries are still
 		// logged.
 		if (gold > 0)
@@ -127,7 +128,7 @@ public class TestManager : MonoBehaviour
 	private void LogCumulativeGold()
 	{
 		cumulativeGold.Add(Time.time + ": Total gold = " + totalGold + "g");
-		totalGoldTracking.Add(Time.time + ":" + totalGold);
+		totalGoldTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalGold);
 	}
 	
 	void OnApplicationQuit ()
@@ -175,7 +176,7 @@ public class TestManager : MonoBehaviour
 
 	private void WriteGameLog()
 	{
-		string path = Application.persistentDataPath + "GameLog at " + sessionName + ".txt";
+		string path = Application.persistentDataPath + "/GameLog at " + sessionName + ".txt";
 		// Appending means a reused session name adds to the existing file.
 		StreamWriter sw = new StreamWriter(path, true);
 		
@@ -211,7 +212,7 @@ public class TestManager : MonoBehaviour
 	/// </summary>
 	private void WriteDataLog()
 	{
-		string path = Application.persistentDataPath + "DataLog" + sessionName + ".txt";
+		string path = Application.persistentDataPath + "/DataLog" + sessionName + ".txt";
 		StreamWriter sw = new StreamWriter(path, true);
 		
 		WriteGraphableData(stateBasedEvents, sw);

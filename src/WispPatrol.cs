@@ -62,7 +62,7 @@ public class WispPatrol : MonoBehaviour
         transform.position = Vector3.MoveTowards(transform.position, nextMovePoint, moveSpeed * Time.deltaTime);
     }
 
-    private void SetNextPoint()
+    private void SetNextPoint(int tries = 0)
     {
         float deltaX = Random.Range(-movementRadius, movementRadius);
         // Picks a point exactly movementRadius away on the XZ plane; the sign of the Z offset is
@@ -76,10 +76,18 @@ public class WispPatrol : MonoBehaviour
         Vector3 candidatePoint = new Vector3(transform.position.x + deltaX, transform.position.y, transform.position.z + deltaY);
 
         Vector3 viewportPoint = Camera.main.WorldToViewportPoint(candidatePoint);
-        // Points off camera are rejected by retrying, which recurses until one lands in view.
+        // Points off camera are rejected by retrying, up to 100 times; a wisp with no point in
+        // view, such as one far off screen, stays where it is until its next move.
         if (viewportPoint.x < 0 || viewportPoint.x > 1 || viewportPoint.y < 0 || viewportPoint.y > 1)
         {
-            SetNextPoint();
+            if (tries < 100)
+            {
+                SetNextPoint(tries + 1);
+            }
+            else
+            {
+                nextMovePoint = transform.position;
+            }
         }
         else
         {

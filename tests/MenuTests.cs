@@ -190,8 +190,11 @@ public class MenuTests : SceneTest
 		Go(t, t.moveRight);
 		Assert.Equal(" Tutorial 0 0 3 locked", Stat(t));
 		t.playLevel();
+		t.moveRight();
+		Vector3 statue = (t.enemyPositions[0].transform.position - t.arthurSpawnPoints[0].transform.position).normalized;
+		Assert.Equal(0, Vector3.Distance(statue, t.Arthur.transform.rotation * Vector3.forward), 3);
 		Go(t, t.moveRight);
-		Go(t, t.moveRight);
+		Assert.Equal(0, Vector3.Distance(statue, t.Arthur.transform.rotation * Vector3.forward), 3);
 		Assert.Equal(" Farm 0 0 5 locked leftButton Stars0", Stat(t));
 		t.playLevel();
 		Go(t, t.BackToMenu);
@@ -330,6 +333,12 @@ public class MenuTests : SceneTest
 		Assert.Equal(rest, w.transform.position);
 		Host.Run(0.1f);
 		Assert.True(w.moving);
+		WispPatrol far = Level.Add<WispPatrol>("Far", p => {
+			p.moving = true;
+			p.transform.position = new Vector3(1000, 1.5f, 0);
+		});
+		Host.Frame();
+		Assert.Equal(1000, far.nextMovePoint.x);
 	}
 
 	[Fact]

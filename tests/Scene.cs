@@ -10,7 +10,7 @@ public abstract class SceneTest
 	protected SceneTest()
 	{
 		Host.Reset();
-		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName + "/";
+		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
 		OverWorld.changeMap = false;
 		LevelSelect.next = false;
 		Menu.lastLevel = false;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -90,13 +91,28 @@ public class SessionTests : SceneTest
 		Assert.Equal(2, files.Length);
 		Assert.All(files, f => Assert.EndsWith(" on Quarry level.txt", f));
 		Assert.Equal("1:Wave 0/1|3:Win\n~\n1:Knightspawned\n~\n2:Knightkilled\n~\n1:1|2:0\n~\n\n~\n\n~\n\n~\n\n~\n2:8\n~\n\n~\n2:8\n",
-			File.ReadAllText(Application.persistentDataPath + files[0]));
-		string game = File.ReadAllText(Application.persistentDataPath + files[1]);
+			File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, files[0])));
+		string game = File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, files[1]));
 		Assert.StartsWith("GameLog at ", files[1]);
 		Assert.Single(game.Split("Play Session")[1..]);
 		Assert.Contains("1: Wave 0/1\n3: Win\n", game);
 		Assert.Contains("2: Player gold = 8g", game);
 		Assert.Contains("2: Total gold = 8g", game);
+	}
+
+	[Fact]
+	public void DataLogKeepsDecimalPointsInACommaLocale()
+	{
+		CultureInfo before = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
+		Level.Basics(3);
+		Host.Frame(1.5f);
+		TestManager log = Host.All<TestManager>()[0];
+		log.LogDamageDealt(2.5f, new GameObject("Ballista"), new GameObject("Knight"));
+		log.LogData();
+		CultureInfo.CurrentCulture = before;
+		Assert.Contains("1.5:2.5", File.ReadAllText(Directory.GetFiles(Application.persistentDataPath, "DataLog*")[0]));
 	}
 
 	static TestDataGrapher Grapher(bool plotDeaths)
@@ -105,7 +121,7 @@ public class SessionTests : SceneTest
 		return Level.Add<TestDataGrapher>("Grapher", g => {
 			g.textfile = new TextAsset(log);
 			g.plotPointPrefab = Level.Asset("Point", typeof(DataPoint), typeof(LineRenderer));
-			g.xLabels = new[] { Level.Add<GUIText>("X0"), Level.Add<GUIText>("X1") };
+			g.xLabels = new[] { Level.Add<GUIText>("X0"), Level.Add<GUIText>("X1"), Level.Add<GUIText>("X2") };
 			g.yLabels = new[] { Level.Add<GUIText>("Y0"), Level.Add<GUIText>("Y1"), Level.Add<GUIText>("Y2") };
 			g.plotEnemyDeaths = plotDeaths;
 			g.plotEnemyCountColor = Color.red;
@@ -132,8 +148,8 @@ public class SessionTests : SceneTest
 		Assert.Equal(Color.red, legend.color);
 		Assert.Equal(new Vector3(0.25f, 0.15f, 0), legend.transform.position);
 		Assert.False(texts.Single(t => t.text == "State Events").enabled);
-		Assert.Equal(new[] { "0", "2" }, g.xLabels.Select(t => t.text));
-		Assert.Equal(new[] { "Enemy Count", "Gold Reserves", "Total Gold", "State Events", "Wave 0/1", "Win\n", "Enemy Spawn", "Knightspawned\n", "Enemy Death", "Knightkilled\n" }, texts.Skip(5).Select(t => t.text));
+		Assert.Equal(new[] { "1", "2", "3" }, g.xLabels.Select(t => t.text));
+		Assert.Equal(new[] { "Enemy Count", "Gold Reserves", "Total Gold", "State Events", "Wave 0/1", "Win\n", "Enemy Spawn", "Knightspawned\n", "Enemy Death", "Knightkilled\n" }, texts.Skip(6).Select(t => t.text));
 	}
 
 	[Fact]
@@ -145,6 +161,6 @@ public class SessionTests : SceneTest
 		Assert.Empty(Lines("Enemy Death"));
 		Assert.Empty(Lines("Shot Count"));
 		Assert.DoesNotContain(Host.All<GUIText>(), t => t.text is "Enemy Death" or "Knightkilled\n" or "Shot Count");
-		Assert.Equal(new[] { "0", "8", "16" }, g.yLabels.Select(t => t.text));
+		Assert.Equal(new[] { "0", "4", "8" }, g.yLabels.Select(t => t.text));
 	}
 }
