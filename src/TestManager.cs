@@ -45,37 +45,46 @@ public class TestManager : MonoBehaviour
 		sessionName = dateTime + " on " + level + " level";
 	}
 	
+	/// <summary>
+	/// The time for the graphable lists, with the '.' decimal point TestDataGrapher parses in any
+	/// locale.
+	/// </summary>
+	private string GraphTime()
+	{
+		return Time.time.ToString(CultureInfo.InvariantCulture);
+	}
+
 	public void LogGameStatus(string statusChange)
 	{
 		// The readable log keeps a space after the colon; stateBasedEvents keeps the parseable
 		// form.
 		gameStatus.Add(Time.time + ": " + statusChange);
-		stateBasedEvents.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + statusChange);
+		stateBasedEvents.Add(GraphTime() + ":" + statusChange);
 	}
 	
 	public void LogEnemySpawned(GameObject enemy, int lane)
 	{
 		enemyPresence.Add(Time.time + ": " + enemy.name.Replace(clone, string.Empty) + enemy.GetInstanceID() + " Spawned");
 		enemyCount++;
-		enemySpawned.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemy.name.Replace(clone, string.Empty) + "spawned");
+		enemySpawned.Add(GraphTime() + ":" + enemy.name.Replace(clone, string.Empty) + "spawned");
 		// Count is recorded after the change, so each entry is the count at that time.
-		enemyCountTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemyCount);
+		enemyCountTracking.Add(GraphTime() + ":" + enemyCount);
 	}
 	
 	public void LogEnemyKilled(GameObject enemy)
 	{
 		enemyPresence.Add(Time.time + ": " + enemy.name.Replace(clone, string.Empty) + enemy.GetInstanceID() + " Killed");
 		enemyCount--;
-		enemyKilled.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemy.name.Replace(clone, string.Empty) + "killed");
-		enemyCountTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + enemyCount);
+		enemyKilled.Add(GraphTime() + ":" + enemy.name.Replace(clone, string.Empty) + "killed");
+		enemyCountTracking.Add(GraphTime() + ":" + enemyCount);
 	}
 
 	public void LogShotFired(ShotFired shot)
 	{
 		damageChanges.Add(Time.time + ": " + shot.firedBy.name.Replace(clone, string.Empty) + shot.firedBy.GetInstanceID() + " fired at " + shot.location);
 		shotCount++;
-		shotTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + shot.firedBy.name.Replace(clone, string.Empty) + "fired");
-		shotCountTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + shotCount);
+		shotTracking.Add(GraphTime() + ":" + shot.firedBy.name.Replace(clone, string.Empty) + "fired");
+		shotCountTracking.Add(GraphTime() + ":" + shotCount);
 	}
 
 	public void LogDamageDealt(float damage, GameObject source, GameObject target)
@@ -83,7 +92,7 @@ public class TestManager : MonoBehaviour
 		damageChanges.Add(Time.time + ": " + source.name.Replace(clone, string.Empty) + source.GetInstanceID() + "-" + damage + " damage->" 
 		                  + target.name.Replace(clone, string.Empty) + target.GetInstanceID());
 		totalDamage += damage;
-		totalDamageTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalDamage.ToString(CultureInfo.InvariantCulture));
+		totalDamageTracking.Add(GraphTime() + ":" + totalDamage.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void LogFireDamage(float fireDamage, GameObject victim)
@@ -91,7 +100,7 @@ public class TestManager : MonoBehaviour
 		damageChanges.Add(Time.time + ": fire damage-" + fireDamage + " damage->" 
 		                  + victim.name.Replace(clone, string.Empty) + victim.GetInstanceID());
 		totalDamage += fireDamage;
-		totalDamageTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalDamage.ToString(CultureInfo.InvariantCulture));
+		totalDamageTracking.Add(GraphTime() + ":" + totalDamage.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void LogTowerPurchase(GameObject tower)
@@ -99,8 +108,8 @@ public class TestManager : MonoBehaviour
 		goldChanges.Add(Time.time + ": " + tower.name.Replace(clone, string.Empty) + tower.GetInstanceID() + "built at " 
 		                + tower.transform.position.ToString());
 		totalSpent += tower.GetComponent<Tower>().cost;
-		totalSpentTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalSpent);
-		purchasesTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + tower.name.Replace(clone, string.Empty) + "bought");
+		totalSpentTracking.Add(GraphTime() + ":" + totalSpent);
+		purchasesTracking.Add(GraphTime() + ":" + tower.name.Replace(clone, string.Empty) + "bought");
 	}
 
 	public void LogUpgradePurchase(GameObject upgrade, GameObject tower)
@@ -108,14 +117,14 @@ public class TestManager : MonoBehaviour
 		goldChanges.Add(Time.time + ": " + upgrade.name.Replace(clone, string.Empty) + upgrade.GetInstanceID() + "bought for " 
 		                + tower.name.Replace(clone, string.Empty) + tower.GetInstanceID());
 		totalSpent += upgrade.GetComponent<Upgrade>().cost;
-		totalSpentTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalSpent);
-		purchasesTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + upgrade.name.Replace(clone, string.Empty) + "bought");
+		totalSpentTracking.Add(GraphTime() + ":" + totalSpent);
+		purchasesTracking.Add(GraphTime() + ":" + upgrade.name.Replace(clone, string.Empty) + "bought");
 	}
 
 	public void LogGoldReserves(int gold)
 	{
 		goldChanges.Add(Time.time + ": Player gold = " + gold + "g");
-		goldTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + gold);
+		goldTracking.Add(GraphTime() + ":" + gold);
 		// Only positive reserves add to the running total; zero or negative entries are still
 		// logged.
 		if (gold > 0)
@@ -128,7 +137,7 @@ public class TestManager : MonoBehaviour
 	private void LogCumulativeGold()
 	{
 		cumulativeGold.Add(Time.time + ": Total gold = " + totalGold + "g");
-		totalGoldTracking.Add(Time.time.ToString(CultureInfo.InvariantCulture) + ":" + totalGold);
+		totalGoldTracking.Add(GraphTime() + ":" + totalGold);
 	}
 	
 	void OnApplicationQuit ()
