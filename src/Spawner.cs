@@ -98,7 +98,7 @@ public class Spawner : MonoBehaviour {
 		// path stacks two indicators there.
 		int index = currentWave + 1;
 
-		foreach(SpawnSet setA in waves[index].spawnSets) {
+		foreach(SpawnSet spawnSet in waves[index].spawnSets) {
 			GameObject indicator = (GameObject) Instantiate(indicatorPrefab);
 			indicators.Add(indicator);
 
@@ -106,7 +106,7 @@ public class Spawner : MonoBehaviour {
 			indicator.transform.SetAsFirstSibling();
 
 			//Calculate position of indicator
-			Vector3 posIndicated = paths[setA.pathIndex].indicator.GetVector();
+			Vector3 posIndicated = paths[spawnSet.pathIndex].indicator.GetVector();
 			RectTransform rt = indicator.GetComponent<RectTransform>();
 			// Anchoring both corners at the viewport point pins the 58 by 58 indicator to the path
 			// start whatever the screen size.

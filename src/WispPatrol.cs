@@ -67,13 +67,13 @@ public class WispPatrol : MonoBehaviour
         float deltaX = Random.Range(-movementRadius, movementRadius);
         // Picks a point exactly movementRadius away on the XZ plane; the sign of the Z offset is
         // chosen at random.
-        float deltaY = Mathf.Sqrt(movementRadius * movementRadius - deltaX * deltaX);
+        float deltaZ = Mathf.Sqrt(movementRadius * movementRadius - deltaX * deltaX);
         if (Random.Range(0, 100) > 50)
         {
-            deltaY *= -1;
+            deltaZ *= -1;
         }
        
-        Vector3 candidatePoint = new Vector3(transform.position.x + deltaX, transform.position.y, transform.position.z + deltaY);
+        Vector3 candidatePoint = new Vector3(transform.position.x + deltaX, transform.position.y, transform.position.z + deltaZ);
 
         Vector3 viewportPoint = Camera.main.WorldToViewportPoint(candidatePoint);
         // Points off camera are rejected by retrying, up to 100 times; a wisp with no point in

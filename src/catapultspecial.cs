@@ -133,14 +133,14 @@ public class CatapultSpecial : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {
 		if(other.tag == "Enemy") {
 			//deal no damage, but add it to the list on hit
-			bool newEnemy =false;
+			bool alreadyListed =false;
 			foreach(GameObject enemy in enemies ) {
 				if(enemy == other.gameObject) {
-					newEnemy = true;
+					alreadyListed = true;
 				}
 			}
 
-			if(!newEnemy) {
+			if(!alreadyListed) {
 				enemies.Add(other.gameObject);
 			}
 		}
