@@ -71,7 +71,7 @@ public class OverWorld : MonoBehaviour {
         else
         {
             // Shows the next level's map behind, or the current one at the last level (3 maps).
-            if((mapIndex + 1) == 3)
+            if((mapIndex + 1) == NUM_LEVELS)
             {
                 rawImageBack.texture = changingBackground[mapIndex];
             }
@@ -94,7 +94,7 @@ public class OverWorld : MonoBehaviour {
         {
             print(mapIndex);
             rawImageCrossFade.texture = changingBackground[mapIndex];
-            if ((mapIndex + 1) < 3)
+            if ((mapIndex + 1) < NUM_LEVELS)
             {
                 rawImageBack.texture = changingBackground[(mapIndex + 1)];
             }
@@ -114,7 +114,7 @@ public class OverWorld : MonoBehaviour {
         int starCounter = PlayerPrefs.GetInt("StarsForLevel" + level);
 
         // Gold and black stars are exclusive; with 2 stars, two gold and one black are shown.
-        for(int i = 0; i < 3; i++)
+        for(int i = 0; i < NUM_STARS; i++)
         {
             if(i < starCounter)
             {
@@ -149,7 +149,7 @@ public class OverWorld : MonoBehaviour {
             StarAchievement.SetActive(false);
         }
 
-        for(int i = 0; i < 3; i++)
+        for(int i = 0; i < NUM_LEVELS; i++)
         {
             if(i == level)
             {
@@ -166,7 +166,7 @@ public class OverWorld : MonoBehaviour {
 
     public void ResetSelect()
     {
-        for(int i = 0; i < 3; i++)
+        for(int i = 0; i < NUM_LEVELS; i++)
         {
             levelButtons[i].SetActive(false);
             levelSelector[i].SetActive(false);

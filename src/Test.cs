@@ -175,7 +175,7 @@ public class Test : MonoBehaviour {
 
 	public void UnlockAllLevels()
 	{
-		levelsUnlocked = 4;
+		levelsUnlocked = totalLevels;
 	}
 
 	/// <summary>
