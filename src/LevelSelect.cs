@@ -234,7 +234,7 @@ public class LevelSelect : MonoBehaviour {
 		if(level == 2)
 		{
 			raw.texture   = levelSelectors[3];
-			Title.GetComponent<Text>().text = levelTitles[3].ToString();
+			Title.GetComponent<Text>().text = levelTitles[3];
 			levelDescription.GetComponent<Text>().text = descriptions[3].ToString();
 			rightButton.GetComponent<Button>().interactable = false;
 			comingLater.SetActive(true);
@@ -244,7 +244,7 @@ public class LevelSelect : MonoBehaviour {
 		else
 		{
 			raw.texture   = levelSelectors[level+1];
-			Title.GetComponent<Text>().text = levelTitles[level+1].ToString();
+			Title.GetComponent<Text>().text = levelTitles[level+1];
 			levelDescription.GetComponent<Text>().text = descriptions[level+1].ToString();
 			comingLater.SetActive(false);
 

@@ -265,7 +265,7 @@ public class Test : MonoBehaviour {
 		numberOfPlays.GetComponent<Text> ().text = numberPlays [levelChosen].ToString ();
 		numberOfWins.GetComponent<Text> ().text = numberWins [levelChosen].ToString ();
 		numberOfWaves.GetComponent<Text> ().text = waveNumbers [levelChosen].ToString ();
-		levelTitle.GetComponent<Text> ().text = levelAlias [levelChosen].ToString ();
+		levelTitle.GetComponent<Text> ().text = levelAlias [levelChosen];
 
 	}
 

@@ -86,7 +86,7 @@ public class TestDataGrapher : MonoBehaviour
 		string[] dataArray = data.Split('|');
 		foreach (string x in dataArray)
 		{
-			print ("Processing tuple: " + x.ToString());
+			print ("Processing tuple: " + x);
 		}
 		
 		foreach (string tuple in dataArray)

@@ -151,8 +151,7 @@ public abstract class Tower : MonoBehaviour, IDragHandler, IEndDragHandler {
 	/// </summary>
 	public void BansheeSpecial(bool inRange) {
 		if(!hasMage && inRange) {
-			Vector3 adjustPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-			GameObject myDeactivateImage = (GameObject)Instantiate(towerDeactivate, adjustPos, towerDeactivate.transform.rotation);
+			GameObject myDeactivateImage = (GameObject)Instantiate(towerDeactivate, transform.position, towerDeactivate.transform.rotation);
 			inBansheeRange = true;
 			Destroy(myDeactivateImage, .5f);
 		} else {

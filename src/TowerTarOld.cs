@@ -24,7 +24,7 @@ public class TowerTarOld : Tower {
 		animator.Play("Fire");
 		yield return new WaitForSeconds(animator.GetFloat("attackDelay"));
 		Fire.Play();
-		GameObject newSpecial = (GameObject)(Instantiate(Resources.Load("Prefabs/TarSpill", typeof(GameObject)) as GameObject));
+		GameObject newSpecial = (GameObject)Instantiate(Resources.Load("Prefabs/TarSpill", typeof(GameObject)));
 		newSpecial.transform.position = new Vector3(transform.position.x, 1, transform.position.z);
 		newSpecial.GetComponent<TarSpill>().hasMage = this.hasMage;
 		StartCoroutine(SpillScaling(newSpecial));

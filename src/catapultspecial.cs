@@ -58,11 +58,10 @@ public class CatapultSpecial : MonoBehaviour {
 
 	void Explode() {
 		//implosive damage over a short radius
-		Vector3 adjustPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 		if(hasMage) {
-			Instantiate(flameImpact, adjustPos, impact.transform.rotation);
+			Instantiate(flameImpact, transform.position, impact.transform.rotation);
 		} else  {
-			Instantiate(impact, adjustPos, impact.transform.rotation);
+			Instantiate(impact, transform.position, impact.transform.rotation);
 		}
 
 		bool foundEnemy = true;
